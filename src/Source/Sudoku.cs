@@ -486,7 +486,7 @@ namespace Sudoku {
 				}
 			}
 			else if (itm.Equals(mnuLoadFromClipboard)) {
-				if (Clipboard.GetDataObject().GetDataPresent (DataFormats.Text)) {
+				if (Clipboard.ContainsText()) {
 					grid = Clipboard.GetDataObject().GetData (DataFormats.Text).ToString();
 					int[,] tmpgrid = new int[9,9];
 					SudokuConversion _SudokuConversion = new SudokuConversion();
@@ -534,7 +534,7 @@ namespace Sudoku {
 		private void mnuLoad_Popup(object sender, EventArgs e) {
 			string strgrid = String.Empty;
 
-			if (Clipboard.GetDataObject().GetDataPresent (DataFormats.Text)) {
+			if (Clipboard.ContainsText()) {
 				strgrid = Clipboard.GetDataObject().GetData (DataFormats.Text).ToString();
 				mnuLoadFromClipboard.Enabled = new SudokuConversion().CanConvertFromString (strgrid);
 			} else
