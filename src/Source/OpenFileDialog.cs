@@ -22,6 +22,7 @@ namespace Sudoku.ComCtl {
 		private TextBox txtFileName = new TextBox();
 		private ComboBox cboFilter = new ComboBox();
 
+		// fileName goes unused: showing the folder sets the box from the list's selection (the form passes "").
 		// The filter holds a description and its patterns (split by ';') in turn, each ended by "\0".
 		public OpenFileDialog(string defaultExtension, string fileName, string filter, Panel panel, IntPtr owner) {
 			string[] parts = filter.Split('\0');
@@ -51,7 +52,6 @@ namespace Sudoku.ComCtl {
 			pnlBottom.Dock = DockStyle.Bottom;
 			this.txtFileName.SetBounds(8, 8, 460, 20);
 			this.txtFileName.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-			this.txtFileName.Text = fileName;
 			this.cboFilter.SetBounds(8, 36, 460, 20);
 			this.cboFilter.Anchor = this.txtFileName.Anchor;
 			this.cboFilter.DropDownStyle = ComboBoxStyle.DropDownList;
