@@ -218,6 +218,7 @@ namespace Sudoku.Tests {
 			File.WriteAllText("a.sfs", line + "\r\n" + line);
 			File.WriteAllText("b.ss", line);
 			File.WriteAllText("c.txt", "no puzzle here");
+			File.WriteAllText("d.sdk", line);
 
 			this.AcceptDialog(delegate(Form dialog) {
 				ListBox list = (ListBox)Find(dialog, typeof(ListBox));
@@ -228,7 +229,7 @@ namespace Sudoku.Tests {
 				previewed = new SudokuConversion().GetPuzzleAsString((int[,])Get(Get(this.form, "sudokuPreview"), "grid"));
 			});
 			this.Menu("mnuLoadFromFile").PerformClick();
-			Assert.Equal(new string[] { ".." + Path.DirectorySeparatorChar, "b.ss", "c.txt" }, listed);
+			Assert.Equal(new string[] { ".." + Path.DirectorySeparatorChar, "b.ss", "c.txt", "d.sdk" }, listed);
 			Assert.Equal(line, previewed);
 			Assert.Equal(GridModes.Edit, this.Grid.GridMode);
 			Assert.Equal(line, new SudokuConversion().GetPuzzleAsString(this.Puzzle.Grid));

@@ -619,7 +619,7 @@ namespace Sudoku {
 		private string DisplayFileOpenDlg() {
 			Sudoku.ComCtl.OpenFileDialog ofd = null;
 			string filter = "Sudoku For Sure Files (*.sfs)" + "\0" + "*.sfs;" + "\0" +
-				"Predefined puzzles (.txt, .ss or .sk files)" + "\0" + "*.txt;" + "*.ss;" + "*.sk" + "\0" +
+				"Predefined puzzles (.txt, .ss or .sdk files)" + "\0" + "*.txt;" + "*.ss;" + "*.sdk" + "\0" +
 				"All files (*.*)" + "\0" + "*.*" + "\0\0";
 			string selectedfile = null;
 			Panel pnl = new Panel();
