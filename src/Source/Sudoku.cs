@@ -52,8 +52,8 @@ namespace Sudoku {
 		private MenuItem mnuPopupSep1;
 		private PuzzleStruct puzzle;
 		private SudokuGrid sudokuGrid1;
-		private MenuItem menuItem1;
-		private MenuItem menuItem4;
+		private MenuItem mnuHelp;
+		private MenuItem mnuHelpSep1;
 		private Sudoku.ComCtl.Help SudokuHelp;
 		private MenuItem mnuHowToPlay;
 		private MenuItem mnuAbout;
@@ -112,9 +112,9 @@ namespace Sudoku {
 			this.mnuGridSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuHint = new System.Windows.Forms.MenuItem();
 			this.mnuSolve = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.mnuHelp = new System.Windows.Forms.MenuItem();
 			this.mnuHowToPlay = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this.mnuHelpSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuAbout = new System.Windows.Forms.MenuItem();
 			this.mnuNumeros = new System.Windows.Forms.ContextMenu();
 			this.mnuClear = new System.Windows.Forms.MenuItem();
@@ -138,7 +138,7 @@ namespace Sudoku {
 			this.mnuSudoku.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					   this.mnuGame,
 																					   this.mnuGrid,
-																					   this.menuItem1});
+																					   this.mnuHelp});
 			// 
 			// mnuGame
 			// 
@@ -236,14 +236,14 @@ namespace Sudoku {
 			this.mnuSolve.Text = "Solve";
 			this.mnuSolve.Click += new System.EventHandler(this.mnuGrid_Select);
 			// 
-			// menuItem1
+			// mnuHelp
 			// 
-			this.menuItem1.Index = 2;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.mnuHelp.Index = 2;
+			this.mnuHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.mnuHowToPlay,
-																					  this.menuItem4,
+																					  this.mnuHelpSep1,
 																					  this.mnuAbout});
-			this.menuItem1.Text = "&Help";
+			this.mnuHelp.Text = "&Help";
 			// 
 			// mnuHowToPlay
 			// 
@@ -252,10 +252,10 @@ namespace Sudoku {
 			this.mnuHowToPlay.Text = "How to play";
 			this.mnuHowToPlay.Click += new System.EventHandler(this.mnuHelp_Select);
 			// 
-			// menuItem4
+			// mnuHelpSep1
 			// 
-			this.menuItem4.Index = 1;
-			this.menuItem4.Text = "-";
+			this.mnuHelpSep1.Index = 1;
+			this.mnuHelpSep1.Text = "-";
 			// 
 			// mnuAbout
 			// 
