@@ -12,7 +12,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Sudoku.Tests {
-	// Each job of JOBS.md, run through SudokuForm as the program joins it: its menu items are clicked,
+	// Each job that the form offers, run through SudokuForm as the program joins it: its menu items are clicked,
 	// keys go to the grid, and the strip's buttons answer its messages.
 	public class JobTests : IDisposable {
 		private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
